@@ -138,18 +138,13 @@ namespace 自动添加打印机
         /// <param name="copyDire">拷贝文件地址</param>
         static void Copy(string dire, string copyDire)
         {
+            // This is plain concatenation. With a relative dir such as "drv", "drv\sub"
+            // becomes "C:\drv\sub".
+            Directory.CreateDirectory(copyDire + dire);//若目录不存在，则创建文件夹
             string[] dirs = Directory.GetDirectories(dire);
             foreach (string dir in dirs)//遍历文件夹
             {
-                // This is plain concatenation. With a relative dir such as "drv", "drv\sub"
-                // becomes "C:\drv\sub".
-                string newcopyDire = copyDire + dir;//粘贴路径
-                if (!Directory.Exists(newcopyDire))//若目录不存在，则创建文件夹
-                {
-                    Directory.CreateDirectory(newcopyDire);
-                    // Subfolders are only walked when their target folder was just created here.
-                    Copy(dir, copyDire);//递归调用循环拷贝子文件
-                }
+                Copy(dir, copyDire);//递归调用循环拷贝子文件
             }
             string[] files = Directory.GetFiles(dire);
             foreach (string file in files)//遍历文件
