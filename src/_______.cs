@@ -20,9 +20,7 @@ namespace 自动添加打印机
             string[] c = File.ReadAllLines(name, Encoding.Default);
             foreach (string d in c)
             {
-                // Only the text between the first and second '=' is kept, so a value that itself
-                // contains '=' is cut short.
-                string[] e = d.Split('=');
+                string[] e = d.Split(new char[] { '=' }, 2);//只在第一个'='处分开，值里可以有'='
                 if (e[0] == "dir")
                 {
                     dir = e[1];
@@ -102,7 +100,7 @@ namespace 自动添加打印机
             CMD(command);
 
             //安装打印机程序  /if代表安装打印机程序选项 /b代表打印机名字 /f代表驱动文件目录 /r代表端口类型 /m代表打印机命令行打印型号
-            command = string.Format("rundll32 printui.dll,PrintUIEntry /if /b \"{0}\" /f {1} /r \"lpt1:\" /m \"{2}\"", ini.PrintName, @"C:\"+ini.Inf, ini.PrintModel);
+            command = string.Format("rundll32 printui.dll,PrintUIEntry /if /b \"{0}\" /f \"{1}\" /r \"lpt1:\" /m \"{2}\"", ini.PrintName, @"C:\"+ini.Inf, ini.PrintModel);
             CMD(command);
             command = string.Format("rundll32 printui.dll,PrintUIEntry /p /n \"{0}\"", ini.PrintName);//打印测试页
             CMD(command);
