@@ -136,9 +136,9 @@ namespace 自动添加打印机
         /// <param name="copyDire">拷贝文件地址</param>
         static void Copy(string dire, string copyDire)
         {
-            // This is plain concatenation. With a relative dir such as "drv", "drv\sub"
-            // becomes "C:\drv\sub".
-            Directory.CreateDirectory(copyDire + dire);//若目录不存在，则创建文件夹
+            // The drive or root of dir is dropped, so "drv\sub" and "D:\drv\sub" both
+            // become "C:\drv\sub".
+            Directory.CreateDirectory(copyDire + dire.Substring(Path.GetPathRoot(dire).Length));//若目录不存在，则创建文件夹
             string[] dirs = Directory.GetDirectories(dire);
             foreach (string dir in dirs)//遍历文件夹
             {
@@ -147,7 +147,7 @@ namespace 自动添加打印机
             string[] files = Directory.GetFiles(dire);
             foreach (string file in files)//遍历文件
             {
-                string newcopyDire = copyDire + file;//粘贴路径
+                string newcopyDire = copyDire + file.Substring(Path.GetPathRoot(file).Length);//粘贴路径
                 if (File.Exists(newcopyDire))//如果文件路径存在，则直接覆盖
                     File.Delete(newcopyDire);//如果目标文件是被占用状态，那么该方法可能不起作用，会导致拷贝失败
                 File.Copy(file, newcopyDire);//把源路径中的文件复制到目标中，并替换

@@ -36,5 +36,13 @@ run
 new" ] && [ "$(grep -c 'printed test page on "P"' spooler.log)" = 2 ]
 result "copy: a second run replaces the files at the top and in subfolders" $?
 
+# An absolute driver folder is copied under C:\ without its root, as a relative one would be.
+fresh drv/sub; abs=${PWD#/}; printf '%s\n' "dir=$PWD/drv" "inf=$abs/drv/printer.inf" 'printName=P' 'printModel=M' > config.ini
+echo inf > drv/printer.inf; echo dll > drv/sub/unidrv.dll
+run
+[ "$(cat "C:\\$abs/drv/printer.inf" "C:\\$abs/drv/sub/unidrv.dll")" = "inf
+dll" ] && grep -qF "driver C:\\$abs/drv/printer.inf port" spooler.log
+result "copy: an absolute driver folder lands under C:\\ like a relative one" $?
+
 echo "$passed passed, $failed failed"
 [ "$failed" = 0 ]
