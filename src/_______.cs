@@ -17,25 +17,25 @@ namespace 自动添加打印机
             // Encoding.Default is the system ANSI code page, so the file should be saved in that
             // encoding rather than UTF-8. Keys that are missing keep an empty string, and if a key
             // repeats, the last line wins.
-            string[] c = File.ReadAllLines(name, Encoding.Default);
-            foreach (string d in c)
+            string[] lines = File.ReadAllLines(name, Encoding.Default);
+            foreach (string line in lines)
             {
-                string[] e = d.Split(new char[] { '=' }, 2);//只在第一个'='处分开，值里可以有'='
-                if (e[0] == "dir")
+                string[] pair = line.Split(new char[] { '=' }, 2);//只在第一个'='处分开，值里可以有'='
+                if (pair[0] == "dir")
                 {
-                    dir = e[1];
+                    dir = pair[1];
                 }
-                else if (e[0] == "inf")
+                else if (pair[0] == "inf")
                 {
-                    inf = e[1];
+                    inf = pair[1];
                 }
-                else if (e[0] == "printName")
+                else if (pair[0] == "printName")
                 {
-                    printName = e[1];
+                    printName = pair[1];
                 }
-                else if (e[0] == "printModel")
+                else if (pair[0] == "printModel")
                 {
-                    printModel = e[1];
+                    printModel = pair[1];
                 }
             }
         }
