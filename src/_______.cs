@@ -147,10 +147,10 @@ namespace 自动添加打印机
             string[] files = Directory.GetFiles(dire);
             foreach (string file in files)//遍历文件
             {
-                string newcopyDire = copyDire + file.Substring(Path.GetPathRoot(file).Length);//粘贴路径
-                if (File.Exists(newcopyDire))//如果文件路径存在，则直接覆盖
-                    File.Delete(newcopyDire);//如果目标文件是被占用状态，那么该方法可能不起作用，会导致拷贝失败
-                File.Copy(file, newcopyDire);//把源路径中的文件复制到目标中，并替换
+                string copyFile = copyDire + file.Substring(Path.GetPathRoot(file).Length);//粘贴路径
+                if (File.Exists(copyFile))//如果文件路径存在，则直接覆盖
+                    File.Delete(copyFile);//如果目标文件是被占用状态，那么该方法可能不起作用，会导致拷贝失败
+                File.Copy(file, copyFile);//把源路径中的文件复制到目标中，并替换
             }
         }
     }
