@@ -93,10 +93,10 @@ namespace 自动添加打印机
             INI ini = new INI("config.ini");
             Copy(ini.Dir, @"C:\");//拷贝文件到C盘
             // sc needs the space after "start="; without it the option is not accepted.
-            string command = string.Format("sc config Spooler start= auto");//设置打印服务为自启动
+            string command = "sc config Spooler start= auto";//设置打印服务为自启动
             CMD(command);
             // The spooler must be running before printui can install the printer.
-            command = string.Format("net start Spooler");//启动打印服务
+            command = "net start Spooler";//启动打印服务
             CMD(command);
 
             //安装打印机程序  /if代表安装打印机程序选项 /b代表打印机名字 /f代表驱动文件目录 /r代表端口类型 /m代表打印机命令行打印型号
